@@ -21,10 +21,10 @@ public class StartTests
 	// Starts the program as its user does and tells whether a window titled `title` shows.
 	static bool ShowsWindow(string arguments, string title)
 	{
-		string windows = "";
+		string windows = "", quotedTitle = "\"" + title + "\"";
 		using (Process app = Process.Start(new ProcessStartInfo("mono", "\"" + typeof(N7624API).Assembly.Location + "\" " + arguments) { UseShellExecute = false }))
 		{
-			for (int i = 0; i < 100 && !windows.Contains("\"" + title + "\""); i++)
+			for (int i = 0; i < 100 && !windows.Contains(quotedTitle); i++)
 			{
 				Thread.Sleep(200);
 				Process list = Process.Start(new ProcessStartInfo("xwininfo", "-root -children") { UseShellExecute = false, RedirectStandardOutput = true });
@@ -33,7 +33,7 @@ public class StartTests
 			}
 			app.Kill();
 		}
-		return windows.Contains("\"" + title + "\"");
+		return windows.Contains(quotedTitle);
 	}
 
 	[Fact]
