@@ -211,20 +211,20 @@ namespace Agilent.SignalStudio
 			m_bag.SetValue += new PropertySpecEventHandler(this.m_Bag_SetValue);
 
 			m_P_AppName = new PropertySpec(m_AppN_T, typeof(string), m_Grp_T, m_AppN_D, ApplicatoinName);
-			((PropertySpec)m_P_AppName).Attributes = new System.Attribute[] { ReadOnlyAttribute.Yes};			
+			m_P_AppName.Attributes = new System.Attribute[] { ReadOnlyAttribute.Yes};			
 			m_bag.Properties.Add(m_P_AppName);
 
 			m_P_AppVersion = new PropertySpec(m_AppV_T, typeof(string), m_Grp_T, m_AppV_D, ApplicatoinVersion);
-			((PropertySpec)m_P_AppVersion).Attributes = new System.Attribute[] { ReadOnlyAttribute.Yes}; 
+			m_P_AppVersion.Attributes = new System.Attribute[] { ReadOnlyAttribute.Yes}; 
 			m_bag.Properties.Add(m_P_AppVersion);
 
 			m_P_HostName = new PropertySpec(m_Host_T, typeof(string), m_Grp_T, m_Host_D, ServerHostName);
-			((PropertySpec)m_P_HostName).Attributes = new System.Attribute[] { ReadOnlyAttribute.Yes}; 
+			m_P_HostName.Attributes = new System.Attribute[] { ReadOnlyAttribute.Yes}; 
 			m_bag.Properties.Add(m_P_HostName);
 
 			// Typed as int so the grid shows the port as a number rather than text.
 			m_P_PortNumber = new PropertySpec(m_Port_T, typeof(int), m_Grp_T, m_Port_D, PortNumber);
-			((PropertySpec)m_P_PortNumber).Attributes = new System.Attribute[] { ReadOnlyAttribute.Yes}; 
+			m_P_PortNumber.Attributes = new System.Attribute[] { ReadOnlyAttribute.Yes}; 
 			m_bag.Properties.Add(m_P_PortNumber);
 
 			return m_bag;	
