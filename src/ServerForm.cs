@@ -40,8 +40,8 @@ namespace Agilent.SignalStudio
 		private const string m_Port_T = "TCP Port Number";
 		private const string m_Port_D = "TCP port number for .NET remoting service of this application.";
 
-		private string m_ApplicatoinName = "application name";
-		private string m_ApplicatoinVersion = "application version";
+		private string m_ApplicationName = "application name";
+		private string m_ApplicationVersion = "application version";
 		private string m_ServerHostName = "host name";
 		private int m_PortNumber = -1;
 
@@ -57,13 +57,13 @@ namespace Agilent.SignalStudio
 			// cannot change.
 			m_api = new Agilent.SignalStudio.N7624.N7624API(Agilent.SignalStudio.N7624.N7624API.ApplicationMode.Server,portNumber);
 
-			m_ApplicatoinName = m_api.ApplicationName;
-			m_ApplicatoinVersion = m_api.ApplicationVersion;
+			m_ApplicationName = m_api.ApplicationName;
+			m_ApplicationVersion = m_api.ApplicationVersion;
 			m_PortNumber = portNumber;
 			m_ServerHostName = Dns.GetHostName();
 
 			// Replaces the designer caption with the application name.
-			this.Text = ApplicatoinName;
+			this.Text = ApplicationName;
 
 			m_CreatePropertyGrid();
 		}
@@ -172,14 +172,14 @@ namespace Agilent.SignalStudio
 
 		#region Access Methods
 
-		public String ApplicatoinName
+		public String ApplicationName
 		{
-			get{return m_ApplicatoinName;}
+			get{return m_ApplicationName;}
 		}
 
-		public String ApplicatoinVersion
+		public String ApplicationVersion
 		{
-			get{return m_ApplicatoinVersion;}
+			get{return m_ApplicationVersion;}
 		}
 
 		public String ServerHostName
@@ -210,11 +210,11 @@ namespace Agilent.SignalStudio
 			m_bag.GetValue += new PropertySpecEventHandler(this.m_Bag_GetValue);
 			m_bag.SetValue += new PropertySpecEventHandler(this.m_Bag_SetValue);
 
-			m_P_AppName = new PropertySpec(m_AppN_T, typeof(string), m_Grp_T, m_AppN_D, ApplicatoinName);
+			m_P_AppName = new PropertySpec(m_AppN_T, typeof(string), m_Grp_T, m_AppN_D, ApplicationName);
 			m_P_AppName.Attributes = new System.Attribute[] { ReadOnlyAttribute.Yes};			
 			m_bag.Properties.Add(m_P_AppName);
 
-			m_P_AppVersion = new PropertySpec(m_AppV_T, typeof(string), m_Grp_T, m_AppV_D, ApplicatoinVersion);
+			m_P_AppVersion = new PropertySpec(m_AppV_T, typeof(string), m_Grp_T, m_AppV_D, ApplicationVersion);
 			m_P_AppVersion.Attributes = new System.Attribute[] { ReadOnlyAttribute.Yes}; 
 			m_bag.Properties.Add(m_P_AppVersion);
 
@@ -237,10 +237,10 @@ namespace Agilent.SignalStudio
 			switch (e.Property.Name)
 			{
 				case m_AppN_T:
-					e.Value = ApplicatoinName;
+					e.Value = ApplicationName;
 					break;
 				case m_AppV_T:
-					e.Value = ApplicatoinVersion;
+					e.Value = ApplicationVersion;
 					break;
 				case m_Host_T:
 					e.Value = ServerHostName;
