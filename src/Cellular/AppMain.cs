@@ -92,11 +92,11 @@ namespace Agilent.SignalStudio.Cellular
 				// folder removed only after a normal exit.
 				N7624API.PcLicenseFinish();
 
-				string wokingDir = WorkingMemory.GetWorkingDirectory();
-				if (Directory.Exists(wokingDir))
+				string workingDir = WorkingMemory.GetWorkingDirectory();
+				if (Directory.Exists(workingDir))
 				{
 					// Deletes recursively, including any files the session left behind.
-					Directory.Delete(wokingDir,true);
+					Directory.Delete(workingDir,true);
 				}
 			}
 			catch (System.Security.SecurityException SecEx)
